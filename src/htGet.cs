@@ -155,7 +155,7 @@ namespace htGet
 
 				if(GP.bContent)
 				{
-					StreamReader SR = new StreamReader(HWRs.GetResponseStream(), Encoding.ASCII);
+					StreamReader SR = new StreamReader(HWRs.GetResponseStream(), Encoding.UTF8);
 					StringBuilder SB = new StringBuilder();
 					while(SR.Peek() != -1)
 					{
@@ -171,11 +171,13 @@ namespace htGet
 
 				HWRs.Close();
 			}
-			catch
+			catch(Exception E)
 			{
+				Environment.ExitCode = 1;
 				if(!GP.bNoErrorMsg)
 				{
-					if(iConnectionEst == 0) Console.WriteLine("The host is not reachable.");
+					if(iConnectionEst == 0 && !(E is WebException && ((WebException)E).Response == null)) Console.WriteLine(E.Message);
+					else if(iConnectionEst == 0) Console.WriteLine("The host is not reachable.");
 					else Console.WriteLine("No data available.");
 				}
 			}

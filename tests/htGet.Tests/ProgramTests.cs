@@ -13,6 +13,7 @@ namespace htGet.Tests
 	public class ProgramTests
 	{
 		static readonly string NL = Environment.NewLine;
+		static int iExitCode;
 
 		static string Run(params string[] args)
 		{
@@ -26,6 +27,8 @@ namespace htGet.Tests
 			finally
 			{
 				Console.SetOut(Old);
+				iExitCode = Environment.ExitCode;
+				Environment.ExitCode = 0;
 			}
 			return SW.ToString();
 		}
@@ -37,7 +40,7 @@ namespace htGet.Tests
 				HLC.Response.Headers.Add("X-Test", "yes");
 				HLC.Response.AppendCookie(new Cookie("first", "1"));
 				HLC.Response.AppendCookie(new Cookie("second", "2"));
-				TestServer.Write(HLC, "line one\nline two\n");
+				TestServer.Write(HLC, "line one\nline two: grüße\n");
 			});
 		}
 
@@ -57,8 +60,9 @@ namespace htGet.Tests
 		{
 			using(TestServer TS = PageServer())
 			{
-				Assert.Equal("line one\r\nline two\r\n" + NL, Run(TS.sURI));
-				Assert.Equal("line one\r\nline two\r\n" + NL, Run("-g", TS.sURI));
+				Assert.Equal("line one\r\nline two: grüße\r\n" + NL, Run(TS.sURI));
+				Assert.Equal("line one\r\nline two: grüße\r\n" + NL, Run("-g", TS.sURI));
+				Assert.Equal(0, iExitCode);
 			}
 		}
 
@@ -117,16 +121,19 @@ namespace htGet.Tests
 			}))
 			{
 				Assert.Equal("welcome\r\n" + NL, Run("-u", "User", "-p", "Secret", TS.sURI));
-				Assert.Equal("The host is not reachable." + NL, Run("-u", "User", "-p", "Wrong", TS.sURI));
+				Assert.Equal("The remote server returned an error: (401) Unauthorized." + NL, Run("-u", "User", "-p", "Wrong", TS.sURI));
+				Assert.Equal(1, iExitCode);
 			}
 		}
 
 		[Fact]
-		public void UnreachableHostPrintsErrorUnlessSilent()
+		public void ErrorsArePrintedUnlessSilentAndEndWithExitCode1()
 		{
 			string sURI = "http://127.0.0.1:" + TestServer.FreePort() + "/";
 			Assert.Equal("The host is not reachable." + NL, Run(sURI));
 			Assert.Equal("", Run("-s", sURI));
+			Assert.Equal(1, iExitCode);
+			Assert.StartsWith("Invalid URI", Run("page.html"));
 		}
 
 		[Fact]

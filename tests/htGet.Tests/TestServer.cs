@@ -61,7 +61,7 @@ namespace htGet.Tests
 
 		public static void Write(HttpListenerContext HLC, string sBody)
 		{
-			byte[] bBody = Encoding.ASCII.GetBytes(sBody);
+			byte[] bBody = Encoding.UTF8.GetBytes(sBody);
 			HLC.Response.OutputStream.Write(bBody, 0, bBody.Length);
 		}
 
