@@ -69,7 +69,7 @@ class CmdLine
 					else return "";
 				}
 
-				if(sArg.Substring(0, sSwitch.Length) == sSwitch)
+				if(sArg.StartsWith(sSwitch, StringComparison.Ordinal))
 				{
 					sArg = sArg.Substring(sSwitch.Length);
 					if(sArg.Length >= 1)

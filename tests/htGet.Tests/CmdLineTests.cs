@@ -36,7 +36,7 @@ namespace htGet.Tests
 			string[] sEquals = { "--t=1500" };
 			Assert.Equal("1500", CmdLine.ExtractSwitchValue(ref sEquals, "t"));
 
-			string[] sMissing = { "uri" };
+			string[] sMissing = { "--", "uri" };
 			Assert.Equal("", CmdLine.ExtractSwitchValue(ref sMissing, "t"));
 		}
 
