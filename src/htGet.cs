@@ -176,7 +176,7 @@ namespace htGet
 				Environment.ExitCode = 1;
 				if(!GP.bNoErrorMsg)
 				{
-					if(iConnectionEst == 0 && !(E is WebException && ((WebException)E).Response == null)) Console.WriteLine(E.Message);
+					if(iConnectionEst == 0 && !(E is WebException WE && WE.Response == null)) Console.WriteLine(E.Message);
 					else if(iConnectionEst == 0) Console.WriteLine("The host is not reachable.");
 					else Console.WriteLine("No data available.");
 				}
