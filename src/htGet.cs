@@ -176,8 +176,8 @@ namespace htGet
 				Environment.ExitCode = 1;
 				if(!GP.bNoErrorMsg)
 				{
-					if(iConnectionEst == 0 && !(E is WebException WE && WE.Response == null)) Console.WriteLine(E.Message);
-					else if(iConnectionEst == 0) Console.WriteLine("The host is not reachable.");
+					if(iConnectionEst == 0 && E is WebException WE && WE.Response == null) Console.WriteLine("The host is not reachable.");
+					else if(iConnectionEst == 0) Console.WriteLine(E.Message);
 					else Console.WriteLine("No data available.");
 				}
 			}
